@@ -8,7 +8,7 @@ namespace PririTra
   /// <summary>
   /// Provides methods to manage invoice transfer with the Yellow eBill server
   /// </summary>
-  public class B2B
+  public partial class B2B
   {
     private string user_name;
     private string password;
@@ -265,7 +265,7 @@ namespace PririTra
       // 1.2 both in the schema location and in the Version element.
       string[] header = {
         "<?xml version=\"1.0\" encoding=\"UTF-8\"?>",
-        "<Envelope xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:noNamespaceSchemaLocation=\"https://ebill.valnezo.ch/Schema/ybInvoice_V1.2.xsd\" type=\"\">",
+        "<Envelope xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:noNamespaceSchemaLocation=\"" + Properties.Settings.Default.YellowbillSchemaLocation + "\" type=\"\">",
         "<Header>",
         "<From>CresusYellow-1.0</From>",
         "<To>IPECeBILLServer</To>",
@@ -474,7 +474,7 @@ namespace PririTra
     private B2B.Report[] GetOpenList(string username, string password, string e_bill_account_id, bool archive_data)
     {
       Microsoft.Web.Services3.Security.Tokens.UsernameToken user_token = new Microsoft.Web.Services3.Security.Tokens.UsernameToken(username, password, Microsoft.Web.Services3.Security.Tokens.PasswordOption.SendPlainText);
-      ValneZo.B2B.DownloadInvoiceProxy remote_proxy = new ValneZo.B2B.DownloadInvoiceProxy();
+      ValneZo.B2B.DownloadInvoice remote_proxy = new ValneZo.B2B.DownloadInvoice();
 
       Microsoft.Web.Services3.Addressing.EndpointReference destination = new Microsoft.Web.Services3.Addressing.EndpointReference(
         new System.Uri(Properties.Settings.Default.DownloadServiceDestination));
@@ -616,7 +616,7 @@ namespace PririTra
     private B2B.DownloadFile[] GetPayerInvoices(string username, string password, string e_bill_account_id, DateTime delivery_date, bool archive_data)
     {
       Microsoft.Web.Services3.Security.Tokens.UsernameToken user_token = new Microsoft.Web.Services3.Security.Tokens.UsernameToken(username, password, Microsoft.Web.Services3.Security.Tokens.PasswordOption.SendPlainText);
-      ValneZo.B2B.DownloadInvoiceProxy remote_proxy = new ValneZo.B2B.DownloadInvoiceProxy();
+      ValneZo.B2B.DownloadInvoice remote_proxy = new ValneZo.B2B.DownloadInvoice();
 
       Microsoft.Web.Services3.Addressing.EndpointReference destination = new Microsoft.Web.Services3.Addressing.EndpointReference(
         new System.Uri(Properties.Settings.Default.DownloadServiceDestination));
@@ -653,7 +653,7 @@ namespace PririTra
     private B2B.DownloadFile[] GetPayerPDFs(string username, string password, string e_bill_account_id, DateTime delivery_date, bool archive_data)
     {
       Microsoft.Web.Services3.Security.Tokens.UsernameToken user_token = new Microsoft.Web.Services3.Security.Tokens.UsernameToken(username, password, Microsoft.Web.Services3.Security.Tokens.PasswordOption.SendPlainText);
-      ValneZo.B2B.DownloadInvoiceProxy remote_proxy = new ValneZo.B2B.DownloadInvoiceProxy();
+      ValneZo.B2B.DownloadInvoice remote_proxy = new ValneZo.B2B.DownloadInvoice();
 
       Microsoft.Web.Services3.Addressing.EndpointReference destination = new Microsoft.Web.Services3.Addressing.EndpointReference(
         new System.Uri(Properties.Settings.Default.DownloadServiceDestination));
@@ -867,7 +867,7 @@ namespace PririTra
     /// <summary>
     /// Report
     /// </summary>
-    public class Report
+    public partial class Report
     {
       private int count;
       private DateTime delivery_date;

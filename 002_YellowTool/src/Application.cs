@@ -25,7 +25,7 @@ namespace YellowTool
 			if (mode == "yb-upload" && args.Length > 3)
 			{
 				ArrayList invoices = new ArrayList();
-				ArrayList formattedInvoices = new ArrayList();
+				System.Collections.Generic.List<PririTra.ValneZo.B2B.Invoice> formattedInvoices = new System.Collections.Generic.List<PririTra.ValneZo.B2B.Invoice>();
 				for (int i = 3; i < args.Length; i++)
 					invoices.Add(args[i]);
 

@@ -2,37 +2,22 @@ using System;
 
 using PririTra.ValneZo.B2B;
 
-namespace PririTra.B2B {
-	public class Report {
-		/// <summary>
-		/// Built from a delivery report, so TransactionId and BillerId stay null here.
-		/// </summary>
-		public Report(ValneZo.B2B.Report report){
-			this.count = report.Count;
-			this.deliveryDate = report.DeliveryDate;
-			this.fileType = report.FileType;
-		}
-
+namespace PririTra {
+	public partial class B2B {
+	public partial class Report {
 		public Report(ValneZo.B2B.InvoiceReportWithID report)
 		{
 			// Invoice reports carry no count, so -1 marks its absence; check before summing Count.
 			this.count = -1;
-			this.deliveryDate = report.DeliveryDate;
-			this.fileType = report.FileType;
+			this.delivery_date = report.DeliveryDate;
+			this.file_type = report.FileType;
 			this.transactionId = report.TransactionID;
 			this.billerId = report.BillerID;
 		}
 		
-		private readonly int count;
-		private readonly DateTime deliveryDate;
-		private readonly string fileType;
+		// A report built from a delivery report leaves these null.
 		private readonly string transactionId;
 		private readonly string billerId;
-		
-		public int Count {
-			get { return count; }
-		}
-
 
 		public string TransactionId
 		{
@@ -43,13 +28,6 @@ namespace PririTra.B2B {
 		{
 			get { return billerId; }
 		}
-
-		public DateTime DeliveryDate {
-			get { return deliveryDate; }
-		}
-
-		public string FileType {
-			get { return fileType; }
-		}
+	}
 	}
 }

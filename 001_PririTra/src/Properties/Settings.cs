@@ -47,6 +47,11 @@ internal sealed class Settings : ApplicationSettingsBase
     [SpecialSetting(SpecialSetting.WebServiceUrl)]
     public string PririTra_DownloadInvoiceProxy_DownloadInvoice => (string)this["PririTra_DownloadInvoiceProxy_DownloadInvoice"];
 
+    [ApplicationScopedSetting]
+    [DebuggerNonUserCode]
+    [DefaultSettingValue("https://ebill.valnezo.ch/Schema/ybInvoice_V1.2.xsd")]
+    public string YellowbillSchemaLocation => (string)this["YellowbillSchemaLocation"];
+
     public Settings()
     {
     }
