@@ -314,10 +314,10 @@ namespace EbillServer
 
     private string Reports(string box, bool archive, string item, string date_name)
     {
-      return string.Concat(Entries(box, archive).GroupBy(file => DayOf(file) + "|" + TypeOf(box, file)).Select(group =>
+      return string.Concat(Entries(box, archive).GroupBy(file => new { Day = DayOf(file), Type = TypeOf(box, file) }).Select(group =>
         item == "Report"
-          ? Item(item, date_name, DayOf(group.First()) + "T00:00:00", "FileType", TypeOf(box, group.First()), "Count", group.Count().ToString())
-          : Item(item, date_name, DayOf(group.First()) + "T00:00:00", "FileType", TypeOf(box, group.First()))));
+          ? Item(item, date_name, group.Key.Day + "T00:00:00", "FileType", group.Key.Type, "Count", group.Count().ToString())
+          : Item(item, date_name, group.Key.Day + "T00:00:00", "FileType", group.Key.Type)));
     }
 
     private string Files(string box, string day, bool archive, string type)
