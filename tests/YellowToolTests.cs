@@ -34,14 +34,14 @@ namespace PririTra.Tests
     {
       string folder = NewFolder();
       string good = Invoice(folder, "41101000000000002", "0000000001", "41100000000000102");
-      string refused = Invoice(folder, "41101000000000002", "0000000002", "41100000000000102");
+      string refused = Invoice(folder, "41101000000000002", "000000000B", "41100000000000102");
       File.WriteAllText(refused + ".xml", "<Body><Bill /></Body>");
       File.WriteAllText(refused + ".pdf", "not a PDF");
 
       Run("yb-upload", User, Password, good, refused);
 
       Assert.Equal("0000000001;1\r\n", File.ReadAllText(good + ".log"));
-      Assert.Equal("0000000002;0\r\n", File.ReadAllText(refused + ".log"));
+      Assert.Equal("000000000B;0\r\n", File.ReadAllText(refused + ".log"));
 
       string misnamed = Invoice(folder, "41101000000000002", "00000000033", "41100000000000102");
       Assert.Contains("Invalid file name: 41101000000000002_00000000033", Run("yb-upload", User, Password, misnamed));

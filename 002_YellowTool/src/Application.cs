@@ -57,15 +57,14 @@ namespace YellowTool
 					}
 					string[] failedFileNames = b2b.UploadInvoice(formattedInvoices);
 
-					// Keeps only the paths whose ".xml" name ends with a returned file name. The
-					// returned names are lower-cased, but the path is not, so the match is
-					// case-sensitive against lower case.
+					// Keeps only the paths whose ".xml" name ends with a returned file name. Both
+					// are lower-cased, so the match ignores case.
 					for (int i = 0; i < invoices.Count; )
 					{
 						string invoiceFileName = (string)invoices[i] + ".xml";
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.ToLower().EndsWith(failedFileNames[j].ToLower()))
 							{
 								found = true;
 								break;
@@ -83,7 +82,7 @@ namespace YellowTool
 						string invoiceFileName = (string)invoices[i] + ".pdf";
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.ToLower().EndsWith(failedFileNames[j].ToLower()))
 							{
 								found = true;
 								break;
