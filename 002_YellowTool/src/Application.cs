@@ -61,10 +61,10 @@ namespace YellowTool
 					// are lower-cased, so the match ignores case.
 					for (int i = 0; i < invoices.Count; )
 					{
-						string invoiceFileName = (string)invoices[i] + ".xml";
+						string invoiceFileName = ((string)invoices[i] + ".xml").ToLower();
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.ToLower().EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
 							{
 								found = true;
 								break;
@@ -79,10 +79,10 @@ namespace YellowTool
 					// a returned name.
 					for (int i = 0; i < invoices.Count; )
 					{
-						string invoiceFileName = (string)invoices[i] + ".pdf";
+						string invoiceFileName = ((string)invoices[i] + ".pdf").ToLower();
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.ToLower().EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
 							{
 								found = true;
 								break;
