@@ -147,15 +147,15 @@ namespace YellowTool
 				// The "-archive" suffix alone selects archived rather than new reports.
 				bool returnArchive = mode.EndsWith("-archive");
 
-				string billerID = b2b.BillerID;
+				string eBillAccountID = b2b.BillerID;
 				string resultFileName = args[4];
 
 				using (StreamWriter resultWriter = new StreamWriter(resultFileName, false, Encoding.GetEncoding("iso-8859-1")))
 				{
-					B2B.Report[] reports = b2b.GetPayerList(billerID, returnArchive);
+					B2B.Report[] reports = b2b.GetPayerList(eBillAccountID, returnArchive);
 					foreach (B2B.Report r in reports)
 					{
-						int date = r.DeliveryDate.Day;
+						int day = r.DeliveryDate.Day;
 						int month = r.DeliveryDate.Month;
 						int year = r.DeliveryDate.Year;
 
@@ -163,7 +163,7 @@ namespace YellowTool
 						// "2024-03-07".
 						resultWriter.WriteLine(
 							"{2}-{1}-{0};{3};{4}",
-							date.ToString("00"),
+							day.ToString("00"),
 							month.ToString("00"),
 							year.ToString("0000"),
 							r.Count,
@@ -175,16 +175,16 @@ namespace YellowTool
 			{
 				b2b.BillerID = args[3];
 				bool returnArchive = mode.EndsWith("-archive");
-				string billerID = b2b.BillerID;
+				string eBillAccountID = b2b.BillerID;
 				string resultFileName = args[4];
 				string invoicePath = args[5];
 
 				using (StreamWriter resultWriter = new StreamWriter(resultFileName, false, Encoding.GetEncoding("iso-8859-1")))
 				{
-					B2B.Report[] reports = b2b.GetPayerList(billerID, returnArchive);
+					B2B.Report[] reports = b2b.GetPayerList(eBillAccountID, returnArchive);
 					foreach (B2B.Report r in reports)
 					{
-						int date = r.DeliveryDate.Day;
+						int day = r.DeliveryDate.Day;
 						int month = r.DeliveryDate.Month;
 						int year = r.DeliveryDate.Year;
 
@@ -192,14 +192,14 @@ namespace YellowTool
 						// skipped without a log line.
 						if (r.FileType == "RGXMLSIG")
 						{
-							B2B.DownloadFile[] files = b2b.GetPayerInvoices(billerID, r.DeliveryDate, returnArchive);
+							B2B.DownloadFile[] files = b2b.GetPayerInvoices(eBillAccountID, r.DeliveryDate, returnArchive);
 							foreach (B2B.DownloadFile f in files)
 							{
 								string targetPath = CombineInFolder(invoicePath, f.FileName);
 
 								resultWriter.WriteLine(
 									"{2}-{1}-{0};{3};{4}",
-									date.ToString("00"),
+									day.ToString("00"),
 									month.ToString("00"),
 									year.ToString("0000"),
 									r.FileType,
@@ -216,14 +216,14 @@ namespace YellowTool
 
 						if (r.FileType == "PDF")
 						{
-							B2B.DownloadFile[] files = b2b.GetPayerPDFs(billerID, r.DeliveryDate, returnArchive);
+							B2B.DownloadFile[] files = b2b.GetPayerPDFs(eBillAccountID, r.DeliveryDate, returnArchive);
 							foreach (B2B.DownloadFile f in files)
 							{
 								string targetPath = CombineInFolder(invoicePath, f.FileName);
 
 								resultWriter.WriteLine(
 									"{2}-{1}-{0};{3};{4}",
-									date.ToString("00"),
+									day.ToString("00"),
 									month.ToString("00"),
 									year.ToString("0000"),
 									r.FileType,
@@ -270,16 +270,16 @@ namespace YellowTool
 			else if (mode == "getprocessprotocollist")
 			{
 				b2b.BillerID = args[3];
-				B2B.ProtocolReport[] p;
+				B2B.ProtocolReport[] reports;
 
-				p = b2b.GetProcessProtocolList(b2b.BillerID, false);
-				foreach (B2B.ProtocolReport r in p)
+				reports = b2b.GetProcessProtocolList(b2b.BillerID, false);
+				foreach (B2B.ProtocolReport r in reports)
 				{
 					Console.Out.WriteLine("{0}, {1} format, *** new ***", r.CreationDate.ToShortDateString(), r.FileType);
 				}
 
-				p = b2b.GetProcessProtocolList(b2b.BillerID, true);
-				foreach (B2B.ProtocolReport r in p)
+				reports = b2b.GetProcessProtocolList(b2b.BillerID, true);
+				foreach (B2B.ProtocolReport r in reports)
 				{
 					Console.Out.WriteLine("{0}, {1} format", r.CreationDate.ToShortDateString(), r.FileType);
 					B2B.DownloadFile[] files = b2b.GetProcessProtocol(b2b.BillerID, r.CreationDate, true);
