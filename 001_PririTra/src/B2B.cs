@@ -152,9 +152,7 @@ namespace PririTra
 
       // The bytes must be UTF-8 to agree with the encoding="UTF-8" declaration at the top of the
       // header.
-      byte[] utf8 = Encoding.UTF8.GetBytes(data);
-
-      return utf8;
+      return Encoding.UTF8.GetBytes(data);
     }
 
     /// <summary>
@@ -438,12 +436,11 @@ namespace PririTra
       // to the server clock or the request is refused.
       remote_proxy.RequestSoapContext.Security.Timestamp.TtlInSeconds = 60;
       ValneZo.B2B.Invoice[] invoices = new ValneZo.B2B.Invoice[invoice_list.Count];
-      ValneZo.B2B.NotProcessedInvoice[] not_processed = null;
 
       // Every element of the list must be an Invoice, otherwise the copy into the typed array
       // fails.
       invoice_list.CopyTo(invoices, 0);
-      not_processed = remote_proxy.UploadFiles(invoices, biller_id);
+      ValneZo.B2B.NotProcessedInvoice[] not_processed = remote_proxy.UploadFiles(invoices, biller_id);
 
       // A null reply from the service is treated as every invoice having been processed and gives
       // an empty array.

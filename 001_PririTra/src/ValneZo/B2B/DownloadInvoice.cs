@@ -516,7 +516,7 @@ public class DownloadInvoice : Microsoft.Web.Services3.WebServicesClientProtocol
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.valnezo.ch")]
-public class InvoiceReportWithID : object
+public class InvoiceReportWithID
 {
     private string billerIDField;
 
@@ -580,7 +580,7 @@ public class InvoiceReportWithID : object
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.valnezo.ch")]
-public class DownloadFile : object
+public class DownloadFile
 {
     private byte[] dataField;
 
@@ -617,7 +617,7 @@ public class DownloadFile : object
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.valnezo.ch")]
-public class Report : object
+public class Report
 {
     private System.DateTime deliveryDateField;
 
