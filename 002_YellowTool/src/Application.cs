@@ -57,14 +57,14 @@ namespace YellowTool
 					}
 					string[] failedFileNames = b2b.UploadInvoice(formattedInvoices);
 
-					// Keeps only the paths whose ".xml" name ends with a returned file name. Both
-					// are lower-cased, so the match ignores case.
+					// Keeps only the paths whose ".xml" name ends with a returned file name,
+					// whatever the case of either.
 					for (int i = 0; i < invoices.Count; )
 					{
-						string invoiceFileName = ((string)invoices[i] + ".xml").ToLower();
+						string invoiceFileName = (string)invoices[i] + ".xml";
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.EndsWith(failedFileNames[j], StringComparison.OrdinalIgnoreCase))
 							{
 								found = true;
 								break;
@@ -79,10 +79,10 @@ namespace YellowTool
 					// a returned name.
 					for (int i = 0; i < invoices.Count; )
 					{
-						string invoiceFileName = ((string)invoices[i] + ".pdf").ToLower();
+						string invoiceFileName = (string)invoices[i] + ".pdf";
 						bool found = false;
 						for (int j = 0; j < failedFileNames.Length; j++)
-							if (invoiceFileName.EndsWith(failedFileNames[j].ToLower()))
+							if (invoiceFileName.EndsWith(failedFileNames[j], StringComparison.OrdinalIgnoreCase))
 							{
 								found = true;
 								break;
